@@ -26,9 +26,8 @@ namespace KactusAppServer
 
         public static void Main(string[] args)
         {
-            int puerto = args.Length > 0 ? int.Parse(args[0]) : 8733;
-            var host = Abrir(puerto);
-            Console.WriteLine("Escuchando en net.tcp://localhost:" + puerto + "/KNmPrequ; Enter para terminar");
+            var host = Abrir(args.Length > 0 ? int.Parse(args[0]) : 8733);
+            Console.WriteLine("Escuchando en " + host.Description.Endpoints[0].Address + "; Enter para terminar");
             Console.ReadLine();
             host.Close();
         }
