@@ -19,7 +19,7 @@ namespace KactusAppServer
         public static ServiceHost Abrir(int puerto)
         {
             var host = new ServiceHost(typeof(RemoteAppServer));
-            host.AddServiceEndpoint(typeof(IRemoteAppServer), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmPrequ");
+            host.AddServiceEndpoint(typeof(IRemoteAppServer), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmPrequ");
             host.Open();
             return host;
         }
