@@ -134,7 +134,7 @@ namespace KNmPrequBD
             }
 
             object[] parametros;
-            if (Params is Object[] && !(Params is DBNull)) 
+            if (Params is Object[])
             {
                 parametros = (Object[])Params;
             }
@@ -476,9 +476,7 @@ namespace KNmPrequBD
             {
                 Object[] A = (Object[])pDataIN;
 
-                int i = com.GenerarRMT(A);
-
-                return i;
+                return com.GenerarRMT(A);
             }
             catch (System.ServiceModel.FaultException e)
             {
